@@ -25,6 +25,8 @@ namespace MELTAZA.Vienna.OBComLib
         }
     }
 
+    public delegate void ProtocolErrorEventHandler(object sender, ProtocolErrorEventArgs e);
+
     public class ProtocolErrorEventArgs : System.EventArgs
     {
         private int totalCnt;
