@@ -206,8 +206,7 @@ namespace MELTAZA.Vienna.OBComLib
         }
 		
 		/// <summary>
-		/// Matches by substring of the friendly name, so "COM1" also matches a name containing
-		/// "COM12".
+		/// returns true if the port with this short name ("COM12") is an OB Bluetooth adapter
 		/// </summary>
 		public bool IsObBtAdapterPort(string portShortName)
 		{
@@ -215,7 +214,7 @@ namespace MELTAZA.Vienna.OBComLib
             // Throws if Update has not been called yet, since serInfo is null until then.
             foreach (SerInfo info in this.serInfo)
             {
-                if (info.strFriendlyName.IndexOf(portShortName) != -1 && //found serial port
+                if (info.strPortName == portShortName && //found serial port
                     info.strFriendlyName.IndexOf("EvvoDor USB Bluetooth Adapter") != -1) //which is an OB Bluetooth Adapter
                 {
                     isObBtAdapterPort = true;

@@ -55,11 +55,8 @@ namespace MELTAZA.Vienna.OBComLib
             System.Array.Copy(buffer.Bytes, data, size);
             this.data = data;
         }
-        /// <summary>
-        /// iCmd is accepted here but not stored, so Cmd is always 0 for dump events.
-        /// </summary>
         public StdDumpProtocolEvent(Channel channel, Protocol protocol, BufferProtocolItem buffer, int iCmd)
-            : base(channel, protocol, null)
+            : base(channel, protocol, null, iCmd)
         {
             int size = buffer.Length;
             byte[] data = new byte[size];

@@ -47,6 +47,7 @@ namespace OBComLib.Tests
             Assert.Contains("USB Serial Port (COM3)", info.AvailablePortsFriendlyNames);
             Assert.True(info.IsObBtAdapterPort("COM12"));
             Assert.False(info.IsObBtAdapterPort("COM3"));
+            Assert.False(info.IsObBtAdapterPort("COM1"));
 
             com.PortSettings.ConnectionType = (int)ConnectionType.Manual;
             Assert.Equal(1, info.Update());

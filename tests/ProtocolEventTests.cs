@@ -24,6 +24,7 @@ namespace OBComLib.Tests
             StdDumpProtocolEvent ev = new StdDumpProtocolEvent(new Channel(), new Protocol(), new BufferProtocolItem(bytes, 3));
             bytes[0] = 9;
             Assert.Equal(new byte[] { 1, 2, 3 }, ev.Data);
+            Assert.Equal(7, new StdDumpProtocolEvent(new Channel(), new Protocol(), new BufferProtocolItem(bytes, 3), 7).Cmd);
         }
     }
 }
