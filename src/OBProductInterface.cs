@@ -13,6 +13,7 @@ namespace MELTAZA.Vienna.OBComLib
     {
         public readonly string msg;
         public OBInterfaceException(string pmsg)
+            : base(pmsg)
         {
             msg = pmsg;
 		}
