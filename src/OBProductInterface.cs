@@ -190,7 +190,6 @@ namespace MELTAZA.Vienna.OBComLib
         {
             // Blocks until one queued reply exists or the timeout throws OBInterfaceException; any
             // reply already queued is returned at once, even if it belongs to an earlier command.
-            byte[] ret = null;
             com.SendCmd(data);
             start_timeout(timeout);
             while (RX_ChannelQueue.Count == 0)
@@ -198,8 +197,7 @@ namespace MELTAZA.Vienna.OBComLib
                 CheckTimeOut();
             }
             stop_timeout();
-            ret = (byte[])RX_ChannelQueue.Dequeue();
-            return ret;
+            return (byte[])RX_ChannelQueue.Dequeue();
         }
         /// <summary>
         /// receive event if an error occurs
