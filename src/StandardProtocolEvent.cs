@@ -51,17 +51,15 @@ namespace MELTAZA.Vienna.OBComLib
             // Copies exactly buffer.Length bytes from the start of buffer.Bytes; a buffer of
             // length 0 gives an empty array.
             int size = buffer.Length;
-            byte[] data = new byte[size];
+            data = new byte[size];
             System.Array.Copy(buffer.Bytes, data, size);
-            this.data = data;
         }
         public StdDumpProtocolEvent(Channel channel, Protocol protocol, BufferProtocolItem buffer, int iCmd)
             : base(channel, protocol, null, iCmd)
         {
             int size = buffer.Length;
-            byte[] data = new byte[size];
+            data = new byte[size];
             System.Array.Copy(buffer.Bytes, data, size);
-            this.data = data;
         }
         /// <summary>
         /// the received data
