@@ -49,12 +49,7 @@ namespace MELTAZA.Vienna.OBComLib
         {
             get 
             {
-                bool possible;
-                if (this.bluetoothDonglePort != null)
-                    possible = true;
-                else
-                    possible = false;
-                return possible;
+                return this.bluetoothDonglePort != null;
             }
         }
         /// <summary>
